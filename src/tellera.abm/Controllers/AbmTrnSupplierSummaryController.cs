@@ -10,7 +10,6 @@ using System.Net.Mail;
 using OfficeOpenXml;
 using OfficeOpenXml.Drawing;
 using OfficeOpenXml.Drawing.Chart;
-using OfficeOpenXml.Drawing.Chart.Style;
 using OfficeOpenXml.Style;
 
 using tellera.abm.Models;

@@ -9,7 +9,6 @@ using System.Web.Configuration;
 using System.Data.Odbc;
 using System.Configuration;
 using tellera.utilities.Functions;
-using tellera.system.Controllers;
 using tellera.abm.Models;
 using tellera.system.Models;
 

@@ -1,4 +1,3 @@
-using tellera.system.Helpers;
 using tellera.system.Models;
 using System.Collections.Generic;
 using System.Web;

@@ -1,8 +1,6 @@
-using tellera.system.Helpers;
 using tellera.system.Models;
 using System.Collections.Generic;
 using System.Web;
-using static tellera.system.Bin.ErrorLog;
 
 namespace tellera.abm.Models
 {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="tellera.abm.Global" Language="C#" %>
