@@ -1245,7 +1245,7 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                if (values.send_by == "Admin")
+                if (reponse_by == "Admin")
                 {
                     getsessionvalues = Objgetgid.gettokenvalues(token);
                     msSQL = " update abm_trn_tanchorbuyerinstitutionquery set status='N', queryresponse  = '" + responsequery.Replace("'", "''")
