@@ -60,14 +60,14 @@ namespace tellera.abm.Tests
         public void AnchorBuyertopmenu_builds_the_menu_tree_in_display_order()
         {
             string top = Api.NewGid("M");
-            Api.Sql("insert into adm_mst_tanchorbuyermodule values('" + top + "','Invoices','inv','1',null,'1')",
+            Api.Sql("insert into adm_mst_tanchorbuyermodule values('" + top + "','Invoices','" + top + "','1',null,'1')",
                 "insert into adm_mst_tanchorbuyermodule values('" + top + "b','Later','inv.b','2','" + top + "','2')",
                 "insert into adm_mst_tanchorbuyermodule values('" + top + "a','First','inv.a','2','" + top + "','1')",
                 "insert into adm_mst_tanchorbuyermodule values('" + top + "a1','Raise','inv.a.raise','3','" + top + "a','1')",
                 "insert into adm_mst_tanchorbuyermodule values('" + top + "a1x','Upload','inv.a.raise.up','4','" + top + "a1','1')");
             var buyer = new Buyer();
 
-            var menu = Api.Get(api + "AnchorBuyertopmenu?user_gid=" + buyer.Ab, buyer.Token)["menu_list"].Single(m => (string)m["sref"] == "inv");
+            var menu = Api.Get(api + "AnchorBuyertopmenu?user_gid=" + buyer.Ab, buyer.Token)["menu_list"].Single(m => (string)m["sref"] == top);
 
             Assert.Equal(new[] { "First", "Later" }, menu["submenu"].Select(m => (string)m["text"]));
             var raise = menu["submenu"][0]["sub1menu"].Single();
