@@ -95,6 +95,20 @@ namespace tellera.abm.Tests
             Api.Sql("insert into bsb_mst_tanchorbuyer2tagsupplier values('" + tag + "','" + Ab + "','" + Inst + "','" + supplier + "','Supplier " + supplier + "','" + contact_type + "'," + sub_limit + ",'Y')");
         }
 
+        // An invoice row written straight to the table, with a status no job sets.
+        public void Row(string status, decimal amount, string tag = null)
+        {
+            Api.Sql("insert into abm_trn_tbuyerinvoice(invoiceapproval_gid,anchorbuyer_gid,institution_gid,anchorbuyer2tag_gid,status,buyerinvoice_amount) values('"
+                + Api.NewGid("IV") + "','" + Ab + "','" + Inst + "','" + (tag ?? Tag) + "','" + status + "'," + amount + ")");
+        }
+
+        // What the institution disbursed to the supplier, and what was repaid.
+        public void Paid(decimal disbursed, decimal repaid)
+        {
+            Api.Sql("insert into ins_trn_disbursementdetails(institution_gid,anchorbuyer_gid,supplier_gid,disbursement_amount) values('" + Inst + "','" + Ab + "','" + Supplier + "'," + disbursed + ")",
+                "insert into ins_trn_trepaymentdetailsforsupplier(institution_gid,anchorbuyer_gid,supplier_gid,principleamount) values('" + Inst + "','" + Ab + "','" + Supplier + "'," + repaid + ")");
+        }
+
         // Raises an invoice through AddBuyerinvoice; returns its gid.
         public string Invoice(decimal amount, string refno = null, string tag = null, string supplier = null)
         {

@@ -24,8 +24,7 @@ namespace tellera.abm.Tests
         {
             var buyer = new Buyer(100000, 40000);
             buyer.Invoice(5000);
-            Api.Sql("insert into ins_trn_disbursementdetails(institution_gid,anchorbuyer_gid,supplier_gid,disbursement_amount) values('" + buyer.Inst + "','" + buyer.Ab + "','" + buyer.Supplier + "',1000)",
-                "insert into ins_trn_trepaymentdetailsforsupplier(institution_gid,anchorbuyer_gid,supplier_gid,principleamount) values('" + buyer.Inst + "','" + buyer.Ab + "','" + buyer.Supplier + "',200)");
+            buyer.Paid(1000, 200);
 
             var answer = Api.Get(api + "Dashboardcount?name=" + buyer.InstName, buyer.Token);
 
@@ -100,7 +99,7 @@ namespace tellera.abm.Tests
             var buyer = new Buyer();
             buyer.Invoice(100);
             foreach (string status in new[] { "Approved", "Approved", "Hold" })
-                Api.Sql("insert into abm_trn_tbuyerinvoice(invoiceapproval_gid,anchorbuyer_gid,institution_gid,status) values('" + Api.NewGid("IV") + "','" + buyer.Ab + "','" + buyer.Inst + "','" + status + "')");
+                buyer.Row(status, 0);
 
             var counts = Api.Get(api + "GetDonuChartCount?member=" + buyer.InstName, buyer.Token)["donutchart_count"].Single();
 

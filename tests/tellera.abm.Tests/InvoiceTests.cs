@@ -8,18 +8,6 @@ namespace tellera.abm.Tests
     {
         const string api = "AbmTrnAnchorbuyerinvoice/";
 
-        static void Row(string invoice, Buyer buyer, string status, decimal amount, string tag = null)
-        {
-            Api.Sql("insert into abm_trn_tbuyerinvoice(invoiceapproval_gid,anchorbuyer_gid,institution_gid,anchorbuyer2tag_gid,status,buyerinvoice_amount) values('"
-                + invoice + "','" + buyer.Ab + "','" + buyer.Inst + "','" + (tag ?? buyer.Tag) + "','" + status + "'," + amount + ")");
-        }
-
-        static void Paid(Buyer buyer, decimal disbursed, decimal repaid)
-        {
-            Api.Sql("insert into ins_trn_disbursementdetails(institution_gid,anchorbuyer_gid,supplier_gid,disbursement_amount) values('" + buyer.Inst + "','" + buyer.Ab + "','" + buyer.Supplier + "'," + disbursed + ")",
-                "insert into ins_trn_trepaymentdetailsforsupplier(institution_gid,anchorbuyer_gid,supplier_gid,principleamount) values('" + buyer.Inst + "','" + buyer.Ab + "','" + buyer.Supplier + "'," + repaid + ")");
-        }
-
         [Fact]
         public void GetInstitution_and_GetSupplier_list_where_an_invoice_can_be_raised()
         {
@@ -42,9 +30,9 @@ namespace tellera.abm.Tests
             var tagged = new Buyer(100000, 40000, "N", "Institution");
             Api.Sql("insert into bsb_mst_tcontact2address(contact_gid,address_type,city) values('" + tagged.Supplier + "','Branch','Nagpur')");
             tagged.Invoice(5000);
-            Row(Api.NewGid("IV"), tagged, "Approved", 3000);
-            Row(Api.NewGid("IV"), tagged, "Rejected", 1000);
-            Paid(tagged, 2000, 500);
+            tagged.Row("Approved", 3000);
+            tagged.Row("Rejected", 1000);
+            tagged.Paid(2000, 500);
             var details = Api.Get(api + "Getdetails?anchorbuyer2tag_gid=" + tagged.Tag, tagged.Token);
             Assert.Equal("30500", (string)details["available_amount"]);
             Assert.Equal("Branch/Nagpur", details["address_type"] + "/" + details["city"]);
@@ -54,7 +42,7 @@ namespace tellera.abm.Tests
             string other = Api.NewGid("TG");
             shared.AddTag(other, Api.NewGid("SU"), 30000);
             shared.Invoice(5000);
-            Row(Api.NewGid("IV"), shared, "Pending", 20000, other);
+            shared.Row("Pending", 20000, other);
             details = Api.Get(api + "Getdetails?anchorbuyer2tag_gid=" + shared.Tag, shared.Token);
             Assert.Equal("25000", (string)details["available_amount"]);
             Assert.Equal("Sam K Lee", (string)details["contact_person_name"]);
@@ -92,7 +80,7 @@ namespace tellera.abm.Tests
         {
             var buyer = new Buyer(100000, 40000);
             buyer.Invoice(5000);
-            Paid(buyer, 1000, 0);
+            buyer.Paid(1000, 0);
             var summary = Api.Get(api + "Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, buyer.Token);
             Assert.Equal(buyer.InstName, (string)summary["institution_name"]);
             Assert.Equal("34000", (string)summary["available_amount"]);
