@@ -23,7 +23,7 @@ namespace tellera.abm
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             string token = request.Headers.Contains("Authorization") ? request.Headers.GetValues("Authorization").FirstOrDefault() : null;
-            if (token != null && new dbconn().GetExecuteScalar("select count(*) from adm_mst_ttoken where token='" + token.Replace("'", "''") + "'") != "0")
+            if (token != null && new dbconn().GetExecuteScalar("select count(*) from adm_mst_ttoken where token=?", new[] { token }) != "0")
             {
                 request.GetRequestContext().Principal = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, token) }, "Token"));
             }

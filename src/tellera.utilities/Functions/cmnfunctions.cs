@@ -31,9 +31,8 @@ namespace tellera.utilities.Functions
                 decimal oldnumber, newnumber;
                 if (oldvalue == newvalue || (decimal.TryParse(oldvalue, out oldnumber) && decimal.TryParse(newvalue, out newnumber) && oldnumber == newnumber))
                     continue;
-                objdbconn.ExecuteNonQuerySQL("insert into adm_trn_teditlog(reference_gid,screen_name,table_name,column_name,old_value,new_value,updated_by,updated_date) values('"
-                    + gid + "','" + screen + "','" + table + "','" + columns[i] + "','" + oldvalue.Replace("'", "''") + "','" + newvalue.Replace("'", "''") + "','"
-                    + user_gid + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')");
+                objdbconn.ExecuteNonQuerySQL("insert into adm_trn_teditlog(reference_gid,screen_name,table_name,column_name,old_value,new_value,updated_by,updated_date) values(?,?,?,?,?,?,?,?)",
+                    new object[] { gid, screen, table, columns[i], oldvalue, newvalue, user_gid, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
             }
         }
 

@@ -22,36 +22,65 @@ namespace tellera.utilities.Functions
         // Returns the reader already on its first row; closing it closes its connection.
         public OdbcDataReader GetDataReader(string query, string name = "", object param1 = null, object param2 = null, string log = "")
         {
-            OdbcCommand cmd = new OdbcCommand(query, GetConn());
-            OdbcDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            return GetDataReader(query, new object[0]);
+        }
+
+        // The values fill the ? markers of the query, in order.
+        public OdbcDataReader GetDataReader(string query, object[] values)
+        {
+            OdbcDataReader reader = Command(query, GetConn(), values).ExecuteReader(CommandBehavior.CloseConnection);
             reader.Read();
             return reader;
         }
 
         public DataTable GetDataTable(string query, object param1 = null, object param2 = null, string log = "")
         {
+            return GetDataTable(query, new object[0]);
+        }
+
+        public DataTable GetDataTable(string query, object[] values)
+        {
             using (OdbcConnection conn = GetConn())
             {
                 DataTable dt = new DataTable();
-                new OdbcDataAdapter(query, conn).Fill(dt);
+                new OdbcDataAdapter(Command(query, conn, values)).Fill(dt);
                 return dt;
             }
         }
 
         public string GetExecuteScalar(string query, string name = "", object param1 = null, object param2 = null, string log = "")
         {
+            return GetExecuteScalar(query, new object[0]);
+        }
+
+        public string GetExecuteScalar(string query, object[] values)
+        {
             using (OdbcConnection conn = GetConn())
             {
-                return new OdbcCommand(query, conn).ExecuteScalar()?.ToString();
+                return Command(query, conn, values).ExecuteScalar()?.ToString();
             }
         }
 
         public int ExecuteNonQuerySQL(string query, object param1 = null, object param2 = null, string log = "")
         {
+            return ExecuteNonQuerySQL(query, new object[0]);
+        }
+
+        public int ExecuteNonQuerySQL(string query, object[] values)
+        {
             using (OdbcConnection conn = GetConn())
             {
-                return new OdbcCommand(query, conn).ExecuteNonQuery();
+                return Command(query, conn, values).ExecuteNonQuery();
             }
+        }
+
+        // A null value goes in as '', as it did when the values were quoted into the text.
+        private static OdbcCommand Command(string query, OdbcConnection conn, object[] values)
+        {
+            OdbcCommand cmd = new OdbcCommand(query, conn);
+            foreach (object value in values)
+                cmd.Parameters.AddWithValue("", value ?? "");
+            return cmd;
         }
 
         // Appends the line to the day's log file of the module, under <file_path>/Logs.

@@ -21,7 +21,7 @@ namespace tellera.utilities.Functions
         private logintoken gettokenrow(string token)
         {
             logintoken values = new logintoken();
-            OdbcDataReader reader = objdbconn.GetDataReader("select user_gid,anchorbuyer_gid,anchorsupplier_gid,supplier_gid,institution_gid from adm_mst_ttoken where token='" + token.Replace("'", "''") + "'");
+            OdbcDataReader reader = objdbconn.GetDataReader("select user_gid,anchorbuyer_gid,anchorsupplier_gid,supplier_gid,institution_gid from adm_mst_ttoken where token=?", new[] { token });
             if (reader.HasRows)
             {
                 values.user_gid = reader["user_gid"].ToString();
