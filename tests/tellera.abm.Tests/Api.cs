@@ -82,8 +82,8 @@ namespace tellera.abm.Tests
 
         public Buyer(decimal amount = 100000, decimal sub_limit = 40000, string interchange = "N", string contact_type = "Supplier")
         {
-            InstName = "Bank " + Inst;
-            Api.Sql("insert into bsb_mst_tinstitution(institution_gid,lgltrade_name,activation_flag) values('" + Inst + "','" + InstName + "','Y')",
+            InstName = "O'Hara Bank " + Inst;
+            Api.Sql("insert into bsb_mst_tinstitution(institution_gid,lgltrade_name,activation_flag) values('" + Inst + "','" + InstName.Replace("'", "''") + "','Y')",
                 "insert into bsb_mst_tanchorbuyer(anchorbuyer_gid,institution_gid,lgltrade_name,amount,rdbinterchangeability) values('" + Ab + "','" + Inst + "','Buyer " + Ab + "'," + amount + ",'" + interchange + "')",
                 "insert into bsb_mst_tcontact(contact_gid,contact_ref_no,first_name,middle_name,last_name,city) values('" + Supplier + "','REF" + Supplier + "','Sam','K','Lee','Pune')");
             AddTag(Tag, Supplier, sub_limit, contact_type);

@@ -84,6 +84,7 @@ namespace tellera.abm.Tests
             var summary = Api.Get(api + "Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, buyer.Token);
             Assert.Equal(buyer.InstName, (string)summary["institution_name"]);
             Assert.Equal("34000", (string)summary["available_amount"]);
+            Assert.Null((string)Api.Get(api + "Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, new Buyer().Token)["institution_name"]);
         }
 
         [Fact]
@@ -95,6 +96,8 @@ namespace tellera.abm.Tests
             Assert.True((bool)Api.Post(api + "Sendtoinstitution", buyer.Token, new { invoiceapproval_gid = sent, institution_flag = "Y" })["status"]);
             Assert.Equal(kept, (string)Api.Get(api + "Suppliersendsummary", buyer.Token)["buyerinvoicepending_list"].Single()["invoiceapproval_gid"]);
             Assert.Equal("Error Occured !", (string)Api.Post(api + "Sendtoinstitution", buyer.Token, new { invoiceapproval_gid = "none", institution_flag = "Y" })["message"]);
+            Assert.False((bool)Api.Post(api + "Sendtoinstitution", new Buyer().Token, new { invoiceapproval_gid = kept, institution_flag = "Y" })["status"]);
+            Assert.Single(Api.Get(api + "Suppliersendsummary", buyer.Token)["buyerinvoicepending_list"]);
         }
 
         [Fact]
@@ -111,6 +114,8 @@ namespace tellera.abm.Tests
             var unknown = Api.Post(api + "PostapprovalStatus", buyer.Token, new { invoiceapproval_gid = "none", approval_status = "Approved" });
             Assert.False((bool)unknown["status"]);
             Assert.Equal(" Error Occured..!", (string)unknown["message"]);
+            Assert.False((bool)Api.Post(api + "PostapprovalStatus", new Buyer().Token, new { invoiceapproval_gid = rejected, approval_status = "Approved" })["status"]);
+            Assert.Equal("Rejected", Api.Scalar("select approval_status from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + rejected + "'"));
         }
 
         static object Edit(Buyer buyer, string invoice, string rasiedby, string amount, string destination, string terms)
@@ -118,7 +123,7 @@ namespace tellera.abm.Tests
             return new
             {
                 invoiceapproval_gid = invoice, rasiedby, anchorbuyer_name = "Buyer " + buyer.Ab, anchorbuyer_gid = buyer.Ab, institution_gid = buyer.Inst,
-                institution_name = buyer.InstName, supplier_name = "Supplier", supplier_gid = buyer.Supplier, invoice_amount = amount, invoiceref_no = "R1",
+                institution_name = buyer.InstName, supplier_name = "Supplier", supplier_gid = buyer.Supplier, invoice_amount = amount, invoiceref_no = "O'Neil/1",
                 invoice_date = "05-01-2026", anchorbuyer2tag_gid = buyer.Tag, destination, dispatched = "Road", termsofdelivery = terms, sub_limit = "40000"
             };
         }
@@ -150,6 +155,7 @@ namespace tellera.abm.Tests
             var answer = Api.Post(api + "updateinvoice", buyer.Token, Edit(buyer, invoice, "AnchorBuyer", "6,000.00", "Mumbai", "FOB"));
             Assert.Equal("Invoice Updated Successfully", (string)answer["message"]);
             Assert.Equal("AnchorbuyerInvoiceEdit:buyerinvoice_amount:5000.00>6000.00:" + buyer.Ab + ",AnchorbuyerInvoiceEdit:destination:Pune>Mumbai:" + buyer.Ab, Api.Scalar(edits));
+            Assert.Equal("O'Neil/1", Api.Scalar("select buyerinvoice_refno from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + invoice + "'"));
 
             Api.Post(api + "updateinvoice", Api.Token("supplier_gid", supplier), Edit(buyer, invoice, "Supplier", "6000", "Delhi", "FOB"));
             Assert.Equal(supplier, Api.Scalar(updated_by));
@@ -189,9 +195,9 @@ namespace tellera.abm.Tests
             var buyer = new Buyer();
             string invoice = buyer.Invoice(100), supplier = Api.NewGid("SP");
 
-            Assert.True((bool)Api.Get(api + "rasiequerytosupplier?invoiceapproval_gid=" + invoice + "&query=Which%20lot&rasiedby=Anchor%20Buyer", buyer.Token)["status"]);
+            Assert.True((bool)Api.Get(api + "rasiequerytosupplier?invoiceapproval_gid=" + invoice + "&query=Which%20lot%20of%20D:%5Clots&rasiedby=Anchor%20Buyer", buyer.Token)["status"]);
             var open = Api.Get(api + "querysummaryforsupplier?invoiceapproval_gid=" + invoice, buyer.Token)["querylist"].Single();
-            Assert.Equal("Which lot/Open/" + buyer.Supplier, open["query"] + "/" + open["querystatus"] + "/" + open["supplier_gid"]);
+            Assert.Equal("Which lot of D:\\lots/Open/" + buyer.Supplier, open["query"] + "/" + open["querystatus"] + "/" + open["supplier_gid"]);
 
             Assert.True((bool)Api.Get(api + "Replytoquerytoanchor?anchorbuyersupplierquery_gid=" + open["anchorbuyersupplierquery_gid"] + "&responsequery=Lot%207", buyer.Token)["status"]);
             var closed = Api.Get(api + "querysummaryforsupplier?invoiceapproval_gid=" + invoice, buyer.Token)["querylist"].Single();

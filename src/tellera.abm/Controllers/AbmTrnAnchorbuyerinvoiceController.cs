@@ -132,7 +132,9 @@ namespace tellera.abm.Controllers
         public HttpResponseMessage GetBuyerinvoiceDocsummary(string invoiceapproval_gid)
         {
             var obj = new contact_list();
-            objBuyerSupplier.DaGetBuyerinvoiceDocsummary(obj, invoiceapproval_gid);
+            var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(token);
+            objBuyerSupplier.DaGetBuyerinvoiceDocsummary(obj, invoiceapproval_gid, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -142,7 +144,9 @@ namespace tellera.abm.Controllers
         public HttpResponseMessage Buyerinvoicesummary(string anchorbuyer2tag_gid)
         {
             var obj = new MdlAbmTrnSupplierSummary();
-            objBuyerSupplier.DaBuyerinvoicesummary(obj, anchorbuyer2tag_gid);
+            var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(token);
+            objBuyerSupplier.DaBuyerinvoicesummary(obj, anchorbuyer2tag_gid, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -164,7 +168,9 @@ namespace tellera.abm.Controllers
         [HttpPost]
         public HttpResponseMessage PostapprovalStatus(contact values)
         {
-            objBuyerSupplier.DaapprovalStatus(values);
+            var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(token);
+            objBuyerSupplier.DaapprovalStatus(values, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, values);
         }
         //Edit Anchorbuyer invoice
@@ -211,7 +217,9 @@ namespace tellera.abm.Controllers
         public HttpResponseMessage DocumentDelete(string buyerinvoiceupload_gid)
         {
             var obj = new contact();
-            objBuyerSupplier.DaDocumentDelete(buyerinvoiceupload_gid, obj);
+            var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(token);
+            objBuyerSupplier.DaDocumentDelete(buyerinvoiceupload_gid, obj, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 

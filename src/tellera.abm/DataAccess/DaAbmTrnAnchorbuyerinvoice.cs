@@ -54,9 +54,9 @@ namespace tellera.abm.DataAccess
                 msSQL = " select a.institution_gid,a.lgltrade_name,a.status from bsb_mst_tinstitution a "
                     + " left join bsb_mst_tanchorbuyer b on b.institution_gid=a.institution_gid and b.status='Y' "
                     + "left join bsb_mst_tanchorbuyerforinstitution c on c.institution_gid=a.institution_gid and c.status='Y' "
-                    + "where b.anchorbuyer_gid='" + anchorbuyer_gid + "' or c.anchorbuyer_gid='" + anchorbuyer_gid + "' and a.activation_flag is not null   "
+                    + "where b.anchorbuyer_gid=? or c.anchorbuyer_gid=? and a.activation_flag is not null   "
                     + " group by institution_gid";
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorbuyer_gid, anchorbuyer_gid });
                 List<institutionlist> objlist = new List<institutionlist>();
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
@@ -88,8 +88,8 @@ namespace tellera.abm.DataAccess
             {
                 msSQL = "select distinct c.anchorbuyer2tag_gid,c.supplier_name,c.supplier_gid,c.status from bsb_mst_tanchorbuyer a "
                      + "left join bsb_mst_tinstitution b on a.institution_gid=b.institution_gid left join bsb_mst_tanchorbuyer2tagSupplier c "
-                     + "on c.anchorbuyer_gid= a.anchorbuyer_gid where c.institution_gid='" + institution_gid + "' and c.anchorbuyer_gid='" + anchorbuyer_gid + "'";
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                     + "on c.anchorbuyer_gid= a.anchorbuyer_gid where c.institution_gid=? and c.anchorbuyer_gid=?";
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { institution_gid, anchorbuyer_gid });
                 List<supplierlist> objlist = new List<supplierlist>();
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
@@ -122,14 +122,14 @@ namespace tellera.abm.DataAccess
             try
             {
 
-                string contact_type = objdbconn.GetExecuteScalar("select contact_type from bsb_mst_tanchorbuyer2tagsupplier where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "'");
+                string contact_type = objdbconn.GetExecuteScalar("select contact_type from bsb_mst_tanchorbuyer2tagsupplier where anchorbuyer2tag_gid=?", new[] { anchorbuyer2tag_gid });
                 if (contact_type == "Institution")
                 {
                     msSQL = " select a.supplier_gid,a.contact_type,a.sub_limit,b.address_type,b.address1 ,b.address2,b.city,b.state,b.postal_code,b.country_name,b.Taluk,"
                          + " b.LandMark,b.District,b.latitude,b.longitude from bsb_mst_tanchorbuyer2tagsupplier a "
                          + " left join bsb_mst_tcontact2address b on a.supplier_gid=b.contact_gid "
-                         + "where  a.anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "'";
-                    objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                         + "where  a.anchorbuyer2tag_gid=?";
+                    objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { anchorbuyer2tag_gid });
                     if (objODBCDatareader.HasRows)
                     {
                         objcontact.sub_limit = objODBCDatareader["sub_limit"].ToString();
@@ -149,8 +149,8 @@ namespace tellera.abm.DataAccess
                         objcontact.supplier_gid = objODBCDatareader["supplier_gid"].ToString();
                     }
                     objODBCDatareader.Close();
-                    msSQL = "select contact_person_name,mobile_no from bsb_mst_tcontact where contact_gid='" + objcontact.supplier_gid + "'";
-                    objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                    msSQL = "select contact_person_name,mobile_no from bsb_mst_tcontact where contact_gid=?";
+                    objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { objcontact.supplier_gid });
                     if (objODBCDatareader.HasRows)
                     {
                         objcontact.contact_person_name = objODBCDatareader["contact_person_name"].ToString();
@@ -170,8 +170,8 @@ namespace tellera.abm.DataAccess
                                 " from bsb_mst_tcontact a" +
                                 " left join bsb_mst_tcontact2mobileno b on b.contact_gid=a.contact_gid" +
                               " left join bsb_mst_tanchorbuyer2tagsupplier c on c.supplier_gid = a.contact_gid" +
-                              " where  c.anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "'";
-                    objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                              " where  c.anchorbuyer2tag_gid=?";
+                    objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { anchorbuyer2tag_gid });
                     if (objODBCDatareader.HasRows)
                     {
                         objcontact.address1 = objODBCDatareader["address1"].ToString();
@@ -188,8 +188,8 @@ namespace tellera.abm.DataAccess
                     objODBCDatareader.Close();
                 }
                 msSQL = " select supplier_gid,anchorbuyer_gid,institution_gid from  bsb_mst_tanchorbuyer2tagsupplier "
-                    + " where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                    + " where anchorbuyer2tag_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { anchorbuyer2tag_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     objcontact.supplier_gid = objODBCDatareader["supplier_gid"].ToString();
@@ -197,8 +197,8 @@ namespace tellera.abm.DataAccess
                     objcontact.institution_gid = objODBCDatareader["institution_gid"].ToString();
                 }
                 objODBCDatareader.Close();
-                msSQL="select rdbinterchangeability,amount from bsb_mst_tanchorbuyer where institution_gid='"+objcontact.institution_gid+"' and anchorbuyer_gid='"+objcontact.anchorbuyer_gid+"'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL="select rdbinterchangeability,amount from bsb_mst_tanchorbuyer where institution_gid=? and anchorbuyer_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     objcontact.rdbinterchangeability = objODBCDatareader["rdbinterchangeability"].ToString();
@@ -206,8 +206,9 @@ namespace tellera.abm.DataAccess
                 }
                 else
                 {
-                    msSQL = "select rdbinterchangeability,amount from bsb_mst_tanchorbuyerforinstitution where institution_gid='" + objcontact.institution_gid + "' and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "'";
-                    objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                    objODBCDatareader.Close();
+                    msSQL = "select rdbinterchangeability,amount from bsb_mst_tanchorbuyerforinstitution where institution_gid=? and anchorbuyer_gid=?";
+                    objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
                     if (objODBCDatareader.HasRows)
                     {
                         objcontact.rdbinterchangeability = objODBCDatareader["rdbinterchangeability"].ToString();
@@ -218,36 +219,36 @@ namespace tellera.abm.DataAccess
                 objODBCDatareader.Close();
                 if (objcontact.rdbinterchangeability=="Y")
                 {
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid='" + objcontact.institution_gid + "' and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and status <> 'Rejected' and status <> 'Approved'";
-                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL);
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid='" + objcontact.institution_gid + "' and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and  status='Approved' and disbursementflag is null";
-                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid=? and anchorbuyer_gid=? and status <> 'Rejected' and status <> 'Approved'";
+                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid=? and anchorbuyer_gid=? and  status='Approved' and disbursementflag is null";
+                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
 
                     totalamountinvoice = (double.Parse(totalamountinvoice) + double.Parse(totalamountinvoice1)).ToString();
 
-                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "'";
-                    string totalamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid=?"
+                               + "  and anchorbuyer_gid=?";
+                    string totalamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
 
-                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "'";
-                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid=?"
+                               + "  and anchorbuyer_gid=?";
+                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
                     double limit = (double.Parse(objcontact.amount) - double.Parse(totalamount) + double.Parse(repaymentamount));
                     objcontact.available_amount = (limit - double.Parse(totalamountinvoice)).ToString();
 
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and status <> 'Rejected' and status <> 'Approved'";
-                    string totalamountinvoice2 = objdbconn.GetExecuteScalar(msSQL);
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and  status='Approved' and disbursementflag is null";
-                    string totalamountinvoice3 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and status <> 'Rejected' and status <> 'Approved'";
+                    string totalamountinvoice2 = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and  status='Approved' and disbursementflag is null";
+                    string totalamountinvoice3 = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
                     totalamountinvoice2 = (double.Parse(totalamountinvoice2) + double.Parse(totalamountinvoice3)).ToString();
 
-                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='"+objcontact.supplier_gid+"'";
-                    string totalamount1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string totalamount1 = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
 
-                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='" + objcontact.supplier_gid + "'";
-                    string repaymentamount1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string repaymentamount1 = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
                     double limit1 = (double.Parse(objcontact.sub_limit) - double.Parse(totalamount1) + double.Parse(repaymentamount1));
                     string available_amount = (limit1 - double.Parse(totalamountinvoice2)).ToString();
                     if (double.Parse(available_amount) > double.Parse(objcontact.available_amount))
@@ -261,19 +262,19 @@ namespace tellera.abm.DataAccess
                 }
                 else
                 {
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and status <> 'Rejected' and status <> 'Approved'";
-                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL);
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and  status='Approved' and disbursementflag is null";
-                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and status <> 'Rejected' and status <> 'Approved'";
+                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and  status='Approved' and disbursementflag is null";
+                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
                     totalamountinvoice = (double.Parse(totalamountinvoice) + double.Parse(totalamountinvoice1)).ToString();
 
-                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='" + objcontact.supplier_gid + "'";
-                    string totalamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string totalamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
 
-                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='" + objcontact.supplier_gid + "'";
-                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
                     double limit = (double.Parse(objcontact.sub_limit) - double.Parse(totalamount) + double.Parse(repaymentamount));
                     objcontact.available_amount = (limit - double.Parse(totalamountinvoice)).ToString();
                 }
@@ -291,7 +292,7 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                string lgltrade_name = objdbconn.GetExecuteScalar("select lgltrade_name from bsb_mst_tanchorbuyer where anchorbuyer_gid='" + user_gid + "'");
+                string lgltrade_name = objdbconn.GetExecuteScalar("select lgltrade_name from bsb_mst_tanchorbuyer where anchorbuyer_gid=?", new[] { user_gid });
 
                 msGetGid = objcmnfunctions.GetMasterGID("INAG");
 
@@ -306,34 +307,18 @@ namespace tellera.abm.DataAccess
                 }
                 msSQL = msSQL + " status, destination, dispatched, termsofdelivery, created_by, created_date)" +
 
-                            "  values(" +
-                            "'" + msGetGid + "'," +
-                            "'" + values.institution_gid + "'," +
-                            "'" + values.institution_name.Replace("'", "''") + "'," +
-                            "'" + lgltrade_name.Replace("'", "''") + "'," +
-                            "'" + user_gid + "'," +
-                            "'" + values.supplier_name.Replace("'", "''") + "'," +
-                            "'" + values.supplier_gid + "'," +
-                            "'" + values.sub_limit + "'," +
-                            "'" + values.invoiceref_no.Replace("'", "''") + "'," +
-                            "'" + values.anchorbuyer2tag_gid + "'," +
-                            "'" + value.Replace("'", "''") + "'," +
-                            " STR_TO_DATE('" + values.invoice_date.Replace("'", "''") + "', '%d-%m-%Y'), " +
-                            "'" + values.invoiceuploadedby + "'," +
-                            "'" + values.approval_status + "',";
+                            "  values(?,?,?,?,?,?,?,?,?,?,?, STR_TO_DATE(?, '%d-%m-%Y'),?,?,";
                             if (values.approval_status == "Approved")
                 {
                     msSQL = msSQL + "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',";
                 }
-                            msSQL=msSQL+ "'Pending'," +
-                            "'" + values.destination.Replace("'", "''") + "'," +
-                            "'" + values.dispatched.Replace("'", "''") + "'," +
-                            "'" + values.termsofdelivery.Replace("'", "''") + "'," +
-                            "'" + user_gid + "', " +
+                            msSQL=msSQL+ "'Pending',?,?,?,?, " +
                             "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'" + ")";
 
 
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { msGetGid, values.institution_gid, values.institution_name, lgltrade_name, user_gid,
+                    values.supplier_name, values.supplier_gid, values.sub_limit, values.invoiceref_no, values.anchorbuyer2tag_gid, value, values.invoice_date,
+                    values.invoiceuploadedby, values.approval_status, values.destination, values.dispatched, values.termsofdelivery, user_gid });
 
                 values.status = true;
                 values.message = msGetGid;
@@ -405,18 +390,10 @@ namespace tellera.abm.DataAccess
 
                         msSQL = " insert into abm_trn_tbuyerinvoicedocument("
                               + " buyerinvoiceupload_gid, fileupload_gid , invoiceapproval_gid , anchorbuyer2tag_gid , docupload_type , docupload_name , file_path, created_by, created_date )"
-                              + "values("
-                              + "'" + msGetGid + "',"
-                              + "'" + mngetgid + "',"
-                              + "'" + invoiceapproval_gid + "',"
-                              + "'" + anchorbuyer2tag_gid + "',"
-                              + "'" + file1.FileName.Replace("'", "''") + "',"
-                              + "'" + result[i] + "',"
-                              + "'" + path1 + mngetgid + fname + "',"
-                              + "'" + user_gid + "',"
+                              + "values(?,?,?,?,?,?,?,?,"
                               + "'" + DateTime.Now.ToString("yyyy-MM-dd") + "')";
 
-                        mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                        mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { msGetGid, mngetgid, invoiceapproval_gid, anchorbuyer2tag_gid, file1.FileName, result[i], path1 + mngetgid + fname, user_gid });
                     }
 
                     if (mnResult != 0)
@@ -449,11 +426,11 @@ namespace tellera.abm.DataAccess
                       + "  DATE_FORMAT(a.buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date,a.buyerinvoice_amount,a.sub_limit," +
                       "a.status from abm_trn_tbuyerinvoice a  " +
                        "left join bsb_mst_tanchorbuyer c on c.anchorbuyer_gid=a.anchorbuyer_gid " +
-                      "where anchorbuyerapprove='Pending' and a.anchorbuyer_gid='" + anchorbuyer_gid + "' order by a.invoiceapproval_gid desc ";
+                      "where anchorbuyerapprove='Pending' and a.anchorbuyer_gid=? order by a.invoiceapproval_gid desc ";
 
                 double buyerinvoice_amount = 0.0;
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorbuyer_gid });
                 List<buyerinvoicependinglist> objlist = new List<buyerinvoicependinglist>();
                 values.count_approved = dt_datatable.Rows.Count;
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
@@ -500,12 +477,12 @@ namespace tellera.abm.DataAccess
                                  + " DATE_FORMAT(a.buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date,"
                                  + "a.buyerinvoice_amount,a.sub_limit,a.status from abm_trn_tbuyerinvoice a "
                                  + " left join bsb_mst_tanchorbuyer c on c.anchorbuyer_gid=a.anchorbuyer_gid "
-                                 + "where supplierapprove='Pending' and a.anchorbuyer_gid='" + anchorbuyer_gid + "' "
+                                 + "where supplierapprove='Pending' and a.anchorbuyer_gid=? "
                                  + "order by a.invoiceapproval_gid desc ";
 
                 double buyerinvoice_amount = 0.0;
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorbuyer_gid });
                 List<buyerinvoicependinglist> objlist = new List<buyerinvoicependinglist>();
                 values.count_hold = dt_datatable.Rows.Count;
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
@@ -553,9 +530,9 @@ namespace tellera.abm.DataAccess
                      + "bsb_mst_tanchorbuyer c on c.anchorbuyer_gid=a.anchorbuyer_gid "
                      + " LEFT JOIN (SELECT invoiceapproval_gid,MAX(CASE WHEN status = 'Y' THEN 1 ELSE 0 END) AS inticateflag_count "
                      + "FROM abm_trn_tanchorbuyerinstitutionquery GROUP BY invoiceapproval_gid) q ON q.invoiceapproval_gid = a.invoiceapproval_gid " +
-                     " where  institution_flag ='N' and a.anchorbuyer_gid='" + anchorbuyer_gid + "' order by a.invoiceapproval_gid desc ";
+                     " where  institution_flag ='N' and a.anchorbuyer_gid=? order by a.invoiceapproval_gid desc ";
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorbuyer_gid });
                 List<buyerinvoicependinglist> objlist = new List<buyerinvoicependinglist>();
                 values.count_send = dt_datatable.Rows.Count;
 
@@ -593,7 +570,7 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaGetBuyerinvoiceDocsummary(contact_list objMdlDoclist, string invoiceapproval_gid)
+        public void DaGetBuyerinvoiceDocsummary(contact_list objMdlDoclist, string invoiceapproval_gid, string anchorbuyer_gid)
         {
             try
             {
@@ -602,9 +579,9 @@ namespace tellera.abm.DataAccess
                        + "  from abm_trn_tbuyerinvoicedocument a "
                        + " left join hrm_mst_temployee b on a.created_by = b.user_gid"
                        + "  left join adm_mst_tuser c on c.user_gid = b.user_gid"
-                       + "  WHERE a.invoiceapproval_gid='" + invoiceapproval_gid + "' order by buyerinvoiceupload_gid desc";
+                       + "  WHERE a.invoiceapproval_gid=? and a.invoiceapproval_gid in (select invoiceapproval_gid from abm_trn_tbuyerinvoice where anchorbuyer_gid=?) order by buyerinvoiceupload_gid desc";
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { invoiceapproval_gid, anchorbuyer_gid });
                 List<document_list> objlist = new List<document_list>();
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
@@ -632,7 +609,7 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaBuyerinvoicesummary(MdlAbmTrnSupplierSummary objcontact, string anchorbuyer2tag_gid)
+        public void DaBuyerinvoicesummary(MdlAbmTrnSupplierSummary objcontact, string anchorbuyer2tag_gid, string anchorbuyer_gid)
         {
             try
             {
@@ -642,8 +619,8 @@ namespace tellera.abm.DataAccess
                       + " left join bsb_mst_tanchorbuyer b on b.anchorbuyer_gid = a.anchorbuyer_gid " +
                       "  left join bsb_mst_tsupplier c on c.supplier_gid = a.supplier_gid" +
                       "   left join bsb_mst_tinstitution d on d.institution_gid = b.institution_gid" +
-                      "   WHERE a.anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                      "   WHERE a.anchorbuyer2tag_gid=? and a.anchorbuyer_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { anchorbuyer2tag_gid, anchorbuyer_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     objcontact.amount = objODBCDatareader["amount"].ToString();
@@ -658,15 +635,15 @@ namespace tellera.abm.DataAccess
 
                 }
                 objODBCDatareader.Close();
-                msSQL = "select anchorbuyer_gid from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + objcontact.anchorbuyer2tag_gid + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL = "select anchorbuyer_gid from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { objcontact.anchorbuyer2tag_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     objcontact.anchorbuyer_gid = objODBCDatareader["anchorbuyer_gid"].ToString();
                 }
                 objODBCDatareader.Close();
-                msSQL="select rdbinterchangeability,amount from bsb_mst_tanchorbuyer where institution_gid='"+objcontact.institution_gid+"' and anchorbuyer_gid='"+objcontact.anchorbuyer_gid+"'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL="select rdbinterchangeability,amount from bsb_mst_tanchorbuyer where institution_gid=? and anchorbuyer_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     objcontact.rdbinterchangeability = objODBCDatareader["rdbinterchangeability"].ToString();
@@ -675,39 +652,39 @@ namespace tellera.abm.DataAccess
                 objODBCDatareader.Close();
                 if (objcontact.rdbinterchangeability == "Y")
                 {
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid='" + objcontact.institution_gid + "' and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and status <> 'Rejected' and status <> 'Approved'";
-                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL);
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid='" + objcontact.institution_gid + "' and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and  status='Approved' and disbursementflag is null";
-                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid=? and anchorbuyer_gid=? and status <> 'Rejected' and status <> 'Approved'";
+                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where institution_gid=? and anchorbuyer_gid=? and  status='Approved' and disbursementflag is null";
+                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
 
                     totalamountinvoice = (double.Parse(totalamountinvoice) + double.Parse(totalamountinvoice1)).ToString();
 
-                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "'";
-                    string totalamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid=?"
+                               + "  and anchorbuyer_gid=?";
+                    string totalamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
 
-                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "'";
-                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid=?"
+                               + "  and anchorbuyer_gid=?";
+                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid });
                     double limit = (double.Parse(objcontact.amount) - double.Parse(totalamount) + double.Parse(repaymentamount));
                     objcontact.available_amount = (limit - double.Parse(totalamountinvoice)).ToString();
 
                 }
                 else 
                 {
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and status <> 'Rejected' and status <> 'Approved'";
-                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL);
-                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + anchorbuyer2tag_gid + "' and  status='Approved' and disbursementflag is null";
-                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and status <> 'Rejected' and status <> 'Approved'";
+                    string totalamountinvoice = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
+                    msSQL = " select COALESCE(sum(buyerinvoice_amount),0) as totalamount from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid=? and  status='Approved' and disbursementflag is null";
+                    string totalamountinvoice1 = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer2tag_gid });
                     totalamountinvoice = (double.Parse(totalamountinvoice) + double.Parse(totalamountinvoice1)).ToString();
 
-                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='" + objcontact.supplier_gid + "'";
-                    string totalamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(disbursement_amount),0) from   ins_trn_disbursementdetails where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string totalamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
 
-                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid='" + objcontact.institution_gid + "'"
-                               + "  and anchorbuyer_gid='" + objcontact.anchorbuyer_gid + "' and supplier_gid='" + objcontact.supplier_gid + "'";
-                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL);
+                    msSQL = " select COALESCE(sum(principleamount),0) from ins_trn_trepaymentdetailsforsupplier where institution_gid=?"
+                               + "  and anchorbuyer_gid=? and supplier_gid=?";
+                    string repaymentamount = objdbconn.GetExecuteScalar(msSQL, new[] { objcontact.institution_gid, objcontact.anchorbuyer_gid, objcontact.supplier_gid });
                     double limit = (double.Parse(objcontact.sub_limit) - double.Parse(totalamount) + double.Parse(repaymentamount));
                     objcontact.available_amount = (limit - double.Parse(totalamountinvoice)).ToString();
                 }
@@ -731,11 +708,11 @@ namespace tellera.abm.DataAccess
             try
             {
                 msSQL = " update abm_trn_tbuyerinvoice set  "
-                               + " institution_flag ='" + values.institution_flag + "',  "
-                               + " updated_by = '" + user_gid + "', "
+                               + " institution_flag =?,  "
+                               + " updated_by = ?, "
                                + " updated_date = '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' "
-                               + " where invoiceapproval_gid='" + values.invoiceapproval_gid + "'  ";
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                               + " where invoiceapproval_gid=? and anchorbuyer_gid=?  ";
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { values.institution_flag, user_gid, values.invoiceapproval_gid, user_gid });
 
                 if (mnResult != 0)
                 {
@@ -758,19 +735,19 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public bool DaapprovalStatus(contact values)
+        public bool DaapprovalStatus(contact values, string anchorbuyer_gid)
         {
 
             if (values.approval_status == "Approved")
             {
-                msSQL = " update abm_trn_tbuyerinvoice set approval_status='" + values.approval_status.Replace("'", "''") + "'," +
-                    "anchorbuyerapproval_date= '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where invoiceapproval_gid='" + values.invoiceapproval_gid + "'";
+                msSQL = " update abm_trn_tbuyerinvoice set approval_status=?," +
+                    "anchorbuyerapproval_date= '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where invoiceapproval_gid=? and anchorbuyer_gid=?";
             }
             else
             {
-                msSQL = " update abm_trn_tbuyerinvoice set approval_status='" + values.approval_status.Replace("'", "''") + "' where invoiceapproval_gid='" + values.invoiceapproval_gid + "'";
+                msSQL = " update abm_trn_tbuyerinvoice set approval_status=? where invoiceapproval_gid=? and anchorbuyer_gid=?";
             }
-            mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+            mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { values.approval_status, values.invoiceapproval_gid, anchorbuyer_gid });
 
             if (mnResult != 0)
             {
@@ -795,8 +772,8 @@ namespace tellera.abm.DataAccess
                         + "supplier_name,supplier_gid,buyerinvoice_refno,buyerinvoice_amount,"
                         + "DATE_FORMAT(buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date,destination,dispatched,termsofdelivery,"
                         + " anchorbuyer2tag_gid,status,sub_limit,approval_status  from abm_trn_tbuyerinvoice "
-                        + " where invoiceapproval_gid='" + invoiceapproval_gid + "' ";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                        + " where invoiceapproval_gid=? ";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { invoiceapproval_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     values.anchorbuyer_name = objODBCDatareader["anchorbuyer_name"].ToString();
@@ -823,10 +800,10 @@ namespace tellera.abm.DataAccess
                 objODBCDatareader.Close();
 
                 //total invoice amount
-                msSQL = "select buyerinvoice_amount from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + invoiceapproval_gid + "'";
+                msSQL = "select buyerinvoice_amount from abm_trn_tbuyerinvoice where invoiceapproval_gid=?";
                 double buyerinvoice_amount = 0.0;
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { invoiceapproval_gid });
 
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
@@ -856,9 +833,9 @@ namespace tellera.abm.DataAccess
                        + "  from abm_trn_tbuyerinvoicedocument a "
                        + " left join hrm_mst_temployee b on a.created_by = b.user_gid"
                        + "  left join adm_mst_tuser c on c.user_gid = b.user_gid"
-                       + "  WHERE a.invoiceapproval_gid='" + invoiceapproval_gid + "' order by buyerinvoiceupload_gid desc";
+                       + "  WHERE a.invoiceapproval_gid=? order by buyerinvoiceupload_gid desc";
 
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { invoiceapproval_gid });
                 List<documentinvoice_list> objlist1 = new List<documentinvoice_list>();
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
@@ -915,8 +892,8 @@ namespace tellera.abm.DataAccess
                         + "institution_name,supplier_name,supplier_gid,buyerinvoice_refno,buyerinvoice_amount,"
                         + "DATE_FORMAT(buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date,destination,dispatched,termsofdelivery,"
                         + " anchorbuyer2tag_gid,status,sub_limit,approval_status  from abm_trn_tbuyerinvoice"
-                        + "  where invoiceapproval_gid='" + values.invoiceapproval_gid + "' ";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                        + "  where invoiceapproval_gid=? ";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { values.invoiceapproval_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     existingRow.Add(objODBCDatareader["anchorbuyer_name"]?.ToString() ?? "");
@@ -935,13 +912,13 @@ namespace tellera.abm.DataAccess
                 values.anchorbuyer_name,
                 values.anchorbuyer_gid,
                 values.institution_gid,
-                values.institution_name.Replace("'", "''"),
-                values.supplier_name.Replace("'", "''"),
+                values.institution_name,
+                values.supplier_name,
                 values.supplier_gid,
                 values.invoice_amount.Replace(",",""),
-                values.destination.Replace("'", "''"),
-                values.dispatched.Replace("'", "''"),
-                values.termsofdelivery.Replace("'", "''"),
+                values.destination,
+                values.dispatched,
+                values.termsofdelivery,
             };
 
                 string[] lscol = new string[] {  "anchorbuyer_name",
@@ -956,31 +933,36 @@ namespace tellera.abm.DataAccess
                         "termsofdelivery"
                        };
                 objODBCDatareader.Close();
+                List<string> lsparams = new List<string> { values.institution_gid, values.institution_name };
                 msSQL = " update abm_trn_tbuyerinvoice set  "
-                            + " institution_gid = '" + values.institution_gid + "',  "
-                            + " institution_name = '" + values.institution_name.Replace("'", "''") + "', ";
+                            + " institution_gid = ?,  "
+                            + " institution_name = ?, ";
                 if (values.supplier_name != null && values.supplier_name != "")
                 {
-                    msSQL = msSQL + " supplier_name = '" + values.supplier_name.Replace("'", "''") + "' ,  "
-                            + " supplier_gid = '" + values.supplier_gid + "' , ";
+                    msSQL = msSQL + " supplier_name = ? ,  "
+                            + " supplier_gid = ? , ";
+                    lsparams.AddRange(new[] { values.supplier_name, values.supplier_gid });
                 }
                 if (values.anchorbuyer_name != null && values.anchorbuyer_name != "")
                 {
-                    msSQL = msSQL + " anchorbuyer_name = '" + values.anchorbuyer_name.Replace("'", "''") + "' ,  "
-                            + " anchorbuyer_gid = '" + values.anchorbuyer_gid + "' , ";
+                    msSQL = msSQL + " anchorbuyer_name = ? ,  "
+                            + " anchorbuyer_gid = ? , ";
+                    lsparams.AddRange(new[] { values.anchorbuyer_name, values.anchorbuyer_gid });
                 }
-                msSQL = msSQL + " buyerinvoice_amount = '" + values.invoice_amount.Replace(",","") + "' ,  "
-                        + " buyerinvoice_refno = '" + values.invoiceref_no + "' ,  "
-                        + " buyerinvoice_date =  STR_TO_DATE('" + values.invoice_date + "', '%d-%m-%Y') ,  "
-                        + " anchorbuyer2tag_gid = '" + values.anchorbuyer2tag_gid + "' ,  "
-                        + " destination = '" + values.destination.Replace("'", "''") + "' ,  "
-                        + " dispatched = '" + values.dispatched.Replace("'", "''") + "' ,  "
-                        + " termsofdelivery = '" + values.termsofdelivery.Replace("'", "''") + "' ,  "
-                        + " sub_limit = '" + values.sub_limit + "' ,  "
-                        + " updated_by = '" + user_gid + "' ,  "
+                msSQL = msSQL + " buyerinvoice_amount = ? ,  "
+                        + " buyerinvoice_refno = ? ,  "
+                        + " buyerinvoice_date =  STR_TO_DATE(?, '%d-%m-%Y') ,  "
+                        + " anchorbuyer2tag_gid = ? ,  "
+                        + " destination = ? ,  "
+                        + " dispatched = ? ,  "
+                        + " termsofdelivery = ? ,  "
+                        + " sub_limit = ? ,  "
+                        + " updated_by = ? ,  "
                         + " updated_date= '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' "
-                        + "where invoiceapproval_gid='" + values.invoiceapproval_gid + "' ";
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                        + "where invoiceapproval_gid=? ";
+                lsparams.AddRange(new[] { values.invoice_amount.Replace(",",""), values.invoiceref_no, values.invoice_date, values.anchorbuyer2tag_gid,
+                    values.destination, values.dispatched, values.termsofdelivery, values.sub_limit, user_gid, values.invoiceapproval_gid });
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, lsparams.ToArray());
 
                 string lscheckduplication = "AnchorbuyerInvoiceEdit";
                 string lscheckduplication_tablename = "abm_trn_tbuyerinvoice";
@@ -1016,8 +998,8 @@ namespace tellera.abm.DataAccess
                         + "institution_name,buyerinvoice_refno,buyerinvoice_amount,"
                         + "DATE_FORMAT(buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date,destination,dispatched,termsofdelivery,"
                         + " anchorbuyer2tag_gid,status,sub_limit,approval_status  from abm_trn_tbuyerinvoice"
-                        + "  where invoiceapproval_gid='" + values.invoiceapproval_gid + "' ";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                        + "  where invoiceapproval_gid=? ";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { values.invoiceapproval_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     existingRow.Add(objODBCDatareader["anchorbuyer_name"]?.ToString() ?? string.Empty);
@@ -1034,11 +1016,11 @@ namespace tellera.abm.DataAccess
                 values.anchorbuyer_name,
                 values.anchorbuyer_gid,
                 values.institution_gid,
-                values.institution_name.Replace("'", "''"),
+                values.institution_name,
                 values.invoice_amount.Replace(",", ""),
-                values.destination.Replace("'", "''"),
-                values.dispatched.Replace("'", "''"),
-                values.termsofdelivery.Replace("'", "''"),
+                values.destination,
+                values.dispatched,
+                values.termsofdelivery,
             };
 
                 string[] lscol = new string[] {  "anchorbuyer_name",
@@ -1051,23 +1033,27 @@ namespace tellera.abm.DataAccess
                         "termsofdelivery"
                        };
                 objODBCDatareader.Close();
+                List<string> lsparams = new List<string> { values.institution_gid, values.institution_name };
                 msSQL = "update abm_trn_tbuyerinvoice set  "
-                            + " institution_gid = '" + values.institution_gid + "',  "
-                            + " institution_name = '" + values.institution_name.Replace("'", "''") + "', ";
+                            + " institution_gid = ?,  "
+                            + " institution_name = ?, ";
                 if (values.anchorbuyer_name != null && values.anchorbuyer_name != "")
                 {
-                    msSQL = msSQL + " anchorbuyer_name = '" + values.anchorbuyer_name.Replace("'", "''") + "' ,  "
-                            + " anchorbuyer_gid = '" + values.anchorbuyer_gid + "' , ";
+                    msSQL = msSQL + " anchorbuyer_name = ? ,  "
+                            + " anchorbuyer_gid = ? , ";
+                    lsparams.AddRange(new[] { values.anchorbuyer_name, values.anchorbuyer_gid });
                 }
-                msSQL = msSQL + " buyerinvoice_amount = '" + values.invoice_amount.Replace(",","") + "' ,  "
-                                 + " buyerinvoice_date =  STR_TO_DATE('" + values.invoice_date + "', '%d-%m-%Y') ,  "
-                        + " destination = '" + values.destination.Replace("'", "''") + "' ,  "
-                        + " dispatched = '" + values.dispatched.Replace("'", "''") + "' ,  "
-                        + " termsofdelivery = '" + values.termsofdelivery.Replace("'", "''") + "' ,  "
-                        + " updated_by = '" + user_gid + "' ,  "
+                msSQL = msSQL + " buyerinvoice_amount = ? ,  "
+                                 + " buyerinvoice_date =  STR_TO_DATE(?, '%d-%m-%Y') ,  "
+                        + " destination = ? ,  "
+                        + " dispatched = ? ,  "
+                        + " termsofdelivery = ? ,  "
+                        + " updated_by = ? ,  "
                         + " updated_date= '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' "
-                        + "where invoiceapproval_gid='" + values.invoiceapproval_gid + "' ";
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                        + "where invoiceapproval_gid=? ";
+                lsparams.AddRange(new[] { values.invoice_amount.Replace(",",""), values.invoice_date, values.destination, values.dispatched, values.termsofdelivery,
+                    user_gid, values.invoiceapproval_gid });
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, lsparams.ToArray());
 
                 string lscheckduplication = "SupplierInvoiceEdit";
                 string lscheckduplication_tablename = "abm_trn_tbuyerinvoice";
@@ -1093,12 +1079,12 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaDocumentDelete(string buyerinvoiceupload_gid, contact values)
+        public void DaDocumentDelete(string buyerinvoiceupload_gid, contact values, string anchorbuyer_gid)
         {
             try
             {
-                msSQL = "delete from abm_trn_tbuyerinvoicedocument where buyerinvoiceupload_gid='" + buyerinvoiceupload_gid + "'";
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                msSQL = "delete from abm_trn_tbuyerinvoicedocument where buyerinvoiceupload_gid=? and invoiceapproval_gid in (select invoiceapproval_gid from abm_trn_tbuyerinvoice where anchorbuyer_gid=?)";
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { buyerinvoiceupload_gid, anchorbuyer_gid });
 
                 if (mnResult == 1)
                 {
@@ -1124,10 +1110,11 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "Select buyerinvoice_refno from abm_trn_tbuyerinvoice where buyerinvoice_refno='" + buyerinvoice_refno.Replace("'", "''") + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL = "Select buyerinvoice_refno from abm_trn_tbuyerinvoice where buyerinvoice_refno=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { buyerinvoice_refno });
                 if (objODBCDatareader.HasRows)
                 {
+                    objODBCDatareader.Close();
                     values.status = false;
                 }
                 else
@@ -1149,21 +1136,15 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "select institution_gid from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + invoiceapproval_gid + "'";
-                string institution_gid = objdbconn.GetExecuteScalar(msSQL);
+                msSQL = "select institution_gid from abm_trn_tbuyerinvoice where invoiceapproval_gid=?";
+                string institution_gid = objdbconn.GetExecuteScalar(msSQL, new[] { invoiceapproval_gid });
                 msGetGid = objcmnfunctions.GetMasterGID("BIQA");
                 msSQL = " insert into abm_trn_tanchorbuyerinstitutionquery("
                     + " anchorbuyerinstitutionquery_gid, invoiceapproval_gid , anchorbuyer_gid , institution_gid , query , created_by, created_date )"
-                    + "values("
-                    + "'" + msGetGid + "',"
-                 + "'" + invoiceapproval_gid + "',"
-                    + "'" + anchorbuyer_gid + "',"
-                    + "'" + institution_gid + "',"
-                    + "'" + query.Replace("'", "\\'") + "',"
-                     + "'" + anchorbuyer_gid + "',"
+                    + "values(?,?,?,?,?,?,"
                     + "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
 
-                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { msGetGid, invoiceapproval_gid, anchorbuyer_gid, institution_gid, query, anchorbuyer_gid });
                 if (mnResult == 1)
                 {
                     values.message = "Query Raised Successfully";
@@ -1188,10 +1169,11 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "Select buyerinvoice_refno from abm_trn_tbuyerinvoice where buyerinvoice_refno='" + invoiceapproval_gid + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL = "Select buyerinvoice_refno from abm_trn_tbuyerinvoice where buyerinvoice_refno=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { invoiceapproval_gid });
                 if (objODBCDatareader.HasRows)
                 {
+                    objODBCDatareader.Close();
                     values.status = false;
                 }
                 else
@@ -1212,9 +1194,9 @@ namespace tellera.abm.DataAccess
             try
             {
 
-                msSQL = " update abm_trn_tanchorbuyersupplierquery set status='N', queryresponse  = '" + responsequery.Replace("'", "''")
-                    + "', responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'  where anchorbuyersupplierquery_gid='" + anchorbuyersupplierquery_gid + "'";
-                int res = objdbconn.ExecuteNonQuerySQL(msSQL);
+                msSQL = " update abm_trn_tanchorbuyersupplierquery set status='N', queryresponse  = ?"
+                    + ", responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'  where anchorbuyersupplierquery_gid=?";
+                int res = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { responsequery, anchorbuyersupplierquery_gid });
                 if (res == 1)
                 {
                     values.message = "Response Query Successfully";
@@ -1245,19 +1227,21 @@ namespace tellera.abm.DataAccess
         {
             try
             {
+                string[] lsparams = new[] { responsequery, reponse_by, anchorbuyerinstitutionquery_gid };
                 if (reponse_by == "Admin")
                 {
                     getsessionvalues = Objgetgid.gettokenvalues(token);
-                    msSQL = " update abm_trn_tanchorbuyerinstitutionquery set status='N', queryresponse  = '" + responsequery.Replace("'", "''")
-                           + "', responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',  response_by='" + reponse_by + "',  user_gid='" + getsessionvalues.user_gid + "'  where anchorbuyerinstitutionquery_gid='" + anchorbuyerinstitutionquery_gid + "'";
+                    msSQL = " update abm_trn_tanchorbuyerinstitutionquery set status='N', queryresponse  = ?"
+                           + ", responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',  response_by=?,  user_gid=?  where anchorbuyerinstitutionquery_gid=?";
+                    lsparams = new[] { responsequery, reponse_by, getsessionvalues.user_gid, anchorbuyerinstitutionquery_gid };
                 }
                 else
                 {
-                    msSQL = " update abm_trn_tanchorbuyerinstitutionquery set status='N', queryresponse  = '" + responsequery.Replace("'", "''")
-                            + "', responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',  response_by='" + reponse_by + "'  where anchorbuyerinstitutionquery_gid='" + anchorbuyerinstitutionquery_gid + "'";
+                    msSQL = " update abm_trn_tanchorbuyerinstitutionquery set status='N', queryresponse  = ?"
+                            + ", responsedate='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',  response_by=?  where anchorbuyerinstitutionquery_gid=?";
                 }
 
-                int res = objdbconn.ExecuteNonQuerySQL(msSQL);
+                int res = objdbconn.ExecuteNonQuerySQL(msSQL, lsparams);
                 if (res == 1)
                 {
                     values.message = "Response Query Successfully";
@@ -1286,8 +1270,8 @@ namespace tellera.abm.DataAccess
             try
             {
 
-                msSQL = " select logo_path from bsb_mst_tcontact  WHERE contact_gid = '" + anchorbuyer_gid + "'";
-                objMdlDesignation.logo_path = objdbconn.GetExecuteScalar(msSQL);
+                msSQL = " select logo_path from bsb_mst_tcontact  WHERE contact_gid = ?";
+                objMdlDesignation.logo_path = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer_gid });
 
                 objMdlDesignation.status = true;
             }
@@ -1304,13 +1288,13 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "select institution_gid from bsb_mst_tinstitution where lgltrade_name='" + name + "'";
-                string institution_gid = objdbconn.GetExecuteScalar(msSQL);
+                msSQL = "select institution_gid from bsb_mst_tinstitution where lgltrade_name=?";
+                string institution_gid = objdbconn.GetExecuteScalar(msSQL, new[] { name });
 
                 msSQL = "select b.buyerinvoice_refno from abm_trn_tanchorbuyerinstitutionquery a " 
                     +"left join  abm_trn_tbuyerinvoice b on  b.invoiceapproval_gid=a.invoiceapproval_gid where a.status='Y' and b.buyerinvoice_refno is not null " 
-                    +" and b.anchorbuyer_gid='"+ anchorbuyer_gid + "' and b.institution_gid='" + institution_gid +"'  group by a.invoiceapproval_gid  ";
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                    +" and b.anchorbuyer_gid=? and b.institution_gid=?  group by a.invoiceapproval_gid  ";
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorbuyer_gid, institution_gid });
                 List<query> objlist = new List<query>();
                 if (dt_datatable.Rows.Count != 0)
                 {
@@ -1337,13 +1321,13 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "select institution_gid from bsb_mst_tinstitution where lgltrade_name='" + name + "'";
-                string institution_gid = objdbconn.GetExecuteScalar(msSQL);
+                msSQL = "select institution_gid from bsb_mst_tinstitution where lgltrade_name=?";
+                string institution_gid = objdbconn.GetExecuteScalar(msSQL, new[] { name });
 
                 msSQL = "select b.supplierinvoice_refno from asm_trn_tanchorsupplierinstitutionquery a "
                     + "left join  asm_trn_tsupplierinvoice b on  b.invoice_gid=a.invoiceapproval_gid where a.status='Y' and b.supplierinvoice_refno is not null "
-                    + " and b.anchorsupplier_gid='" + anchorsupplier_gid + "' and b.institution_gid='" + institution_gid + "'  group by a.invoiceapproval_gid  ";
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                    + " and b.anchorsupplier_gid=? and b.institution_gid=?  group by a.invoiceapproval_gid  ";
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { anchorsupplier_gid, institution_gid });
                 List<query> objlist = new List<query>();
                 if (dt_datatable.Rows.Count != 0)
                 {
@@ -1371,8 +1355,8 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = " select logo_path  from bsb_mst_tinstitution where institution_gid='" + institution_gid + "'  ";
-                objMdlDesignation.logo = objdbconn.GetExecuteScalar(msSQL);
+                msSQL = " select logo_path  from bsb_mst_tinstitution where institution_gid=?  ";
+                objMdlDesignation.logo = objdbconn.GetExecuteScalar(msSQL, new[] { institution_gid });
 
                 objMdlDesignation.status = true;
             }
@@ -1389,10 +1373,11 @@ namespace tellera.abm.DataAccess
         {
             try
             {
-                msSQL = "Select supplierinvoice_refno from asm_trn_tsupplierinvoice where supplierinvoice_refno='" + supplierinvoice_refno.Replace("'", "''") + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL = "Select supplierinvoice_refno from asm_trn_tsupplierinvoice where supplierinvoice_refno=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { supplierinvoice_refno });
                 if (objODBCDatareader.HasRows)
                 {
+                    objODBCDatareader.Close();
                     values.status = false;
                 }
                 else
@@ -1426,27 +1411,22 @@ namespace tellera.abm.DataAccess
                     user_gid = getsessionvalues.supplier_gid;
                 }
 
-                msSQL = "select supplier_gid,anchorbuyer_gid from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + invoiceapproval_gid + "'";
-                objODBCDatareader = objdbconn.GetDataReader(msSQL);
+                msSQL = "select supplier_gid,anchorbuyer_gid from abm_trn_tbuyerinvoice where invoiceapproval_gid=?";
+                objODBCDatareader = objdbconn.GetDataReader(msSQL, new[] { invoiceapproval_gid });
                 if (objODBCDatareader.HasRows)
                 {
                     values.anchorbuyer_gid = objODBCDatareader["anchorbuyer_gid"].ToString();
                     values.supplier_gid = objODBCDatareader["supplier_gid"].ToString();
 
                 }
+                objODBCDatareader.Close();
 
                 string lsquery_gid = objcmnfunctions.GetMasterGID("BIQA");
                 msSQL = " insert into abm_trn_tanchorbuyersupplierquery("
                 + " anchorbuyersupplierquery_gid, invoiceapproval_gid , anchorbuyer_gid , supplier_gid , query , created_by, created_date )"
-                + "values("
-                + "'" + lsquery_gid + "',"
-                + "'" + invoiceapproval_gid + "',"
-                + "'" + values.anchorbuyer_gid + "',"
-                + "'" + values.supplier_gid + "',"
-                + "'" + query.Replace("'", "''") + "',"
-                + "'" + user_gid + "',"
+                + "values(?,?,?,?,?,?,"
                 + "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
-                int mnResult = objdbconn.ExecuteNonQuerySQL(msSQL);
+                int mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, new[] { lsquery_gid, invoiceapproval_gid, values.anchorbuyer_gid, values.supplier_gid, query, user_gid });
                 if (mnResult == 1)
                 {
                     values.message = "Query Raised Successfully";
@@ -1475,8 +1455,8 @@ namespace tellera.abm.DataAccess
             {
                 msSQL = " select anchorbuyersupplierquery_gid,response_by,DATE_FORMAT(responsedate, '%d-%m-%Y %h:%i %p') AS responsedate,invoiceapproval_gid,anchorbuyer_gid,supplier_gid,"
                      + "  query,queryresponse,case when status= 'Y' then 'Open' else 'Close' end as querystatus  ,DATE_FORMAT(created_date, '%d-%m-%Y %h:%i %p') AS created_date from abm_trn_tanchorbuyersupplierquery "
-                     + " where invoiceapproval_gid = '" + invoiceapproval_gid + "' order by created_date desc";
-                dt_datatable = objdbconn.GetDataTable(msSQL);
+                     + " where invoiceapproval_gid = ? order by created_date desc";
+                dt_datatable = objdbconn.GetDataTable(msSQL, new[] { invoiceapproval_gid });
                 List<querylist> objlist = new List<querylist>();
                 if (dt_datatable != null && dt_datatable.Rows.Count != 0)
                 {
