@@ -36,12 +36,6 @@ CREATE TABLE bsb_mst_tcontact2address (contact2address_id int AUTO_INCREMENT PRI
   address1 varchar(256), address2 varchar(256), city varchar(128), state varchar(128), postal_code varchar(16), country_name varchar(128),
   Taluk varchar(128), LandMark varchar(256), District varchar(128), latitude varchar(32), longitude varchar(32));
 CREATE TABLE bsb_mst_tcontact2mobileno (contact2mobileno_id int AUTO_INCREMENT PRIMARY KEY, contact_gid varchar(64), mobile_no varchar(32));
-CREATE TABLE bsb_mst_tbuyerinvoice (buyerinvoice_gid varchar(64) PRIMARY KEY, buyerinvoice_refno varchar(128), anchorbuyer2tag_gid varchar(64),
-  buyerinvoice_amount decimal(18,2), buyerinvoice_date date, approval_status varchar(32), anchorbuyerapproval_date datetime,
-  created_by varchar(64), created_date datetime);
-CREATE TABLE bsb_trn_tbuyerinvoicedocument (buyerinvoicedocupload_gid varchar(64) PRIMARY KEY, fileupload_gid varchar(64),
-  buyerinvoice_gid varchar(64), anchorbuyer2tag_gid varchar(64), docupload_type varchar(256), docupload_name varchar(256),
-  file_path varchar(512), created_by varchar(64), created_date datetime);
 
 CREATE TABLE abm_trn_tbuyerinvoice (invoiceapproval_gid varchar(64) PRIMARY KEY, institution_gid varchar(64), institution_name varchar(256),
   anchorbuyer_gid varchar(64), anchorbuyer_name varchar(256), supplier_gid varchar(64), supplier_name varchar(256), anchorbuyer2tag_gid varchar(64),

@@ -53,6 +53,10 @@ namespace tellera.abm.Tests
             Assert.Equal(new[] { "Sheet", "Invoice" }, listed.Select(d => (string)d["docupload_name"]));
             Assert.DoesNotContain(listed, d => ((string)d["file_path"]).Contains("frpdocument"));
             Assert.Equal(2, Api.Get("AbmTrnSupplierSummary/GetBuyerinvoiceDocsummary?invoiceapproval_gid=" + invoice, buyer.Token)["document_list"].Count());
+            string other = new Buyer().Token;
+            foreach (string controller in new[] { "AbmTrnAnchorbuyerinvoice/", "AbmTrnSupplierSummary/" })
+                Assert.Null(Api.Get(controller + "GetBuyerinvoiceDocsummary?invoiceapproval_gid=" + invoice, other)["document_list"].ToObject<object>());
+            Assert.False((bool)Api.Get("AbmTrnAnchorbuyerinvoice/DocumentDelete?buyerinvoiceupload_gid=" + stored[0][3], other)["status"]);
 
             Assert.Equal("Document Deleted Successfully", (string)Api.Get("AbmTrnAnchorbuyerinvoice/DocumentDelete?buyerinvoiceupload_gid=" + stored[0][3], buyer.Token)["message"]);
             Assert.Equal("Sheet", (string)Api.Get("AbmTrnAnchorbuyerinvoice/GetBuyerinvoiceDocsummary?invoiceapproval_gid=" + invoice, buyer.Token)["document_list"].Single()["docupload_name"]);
@@ -60,7 +64,7 @@ namespace tellera.abm.Tests
         }
 
         [Fact]
-        public void A_supplier_summary_invoice_is_stored_with_its_documents()
+        public void A_supplier_summary_invoice_and_its_documents_show_in_its_summaries()
         {
             var buyer = new Buyer();
             var added = Api.Post("AbmTrnSupplierSummary/AddBuyerinvoice", buyer.Token, new
@@ -68,15 +72,19 @@ namespace tellera.abm.Tests
                 invoiceref_no = "BSB-1", anchorbuyer2tag_gid = buyer.Tag, invoice_amount = "2,500.00", invoice_date = "07-02-2026", approval_status = "Approved"
             });
             string invoice = (string)added["message"];
-            Assert.Equal("2500.00/2026-02-07/Approved/1", Api.Scalar("select concat(buyerinvoice_amount,'/',buyerinvoice_date,'/',approval_status,'/',anchorbuyerapproval_date is not null) from bsb_mst_tbuyerinvoice where buyerinvoice_gid='" + invoice + "'"));
+            Assert.Equal("2500.00/2026-02-07/Approved/1", Api.Scalar("select concat(buyerinvoice_amount,'/',buyerinvoice_date,'/',approval_status,'/',anchorbuyerapproval_date is not null) from abm_trn_tbuyerinvoice where invoiceapproval_gid='" + invoice + "'"));
+            Assert.Equal(invoice, (string)Api.Get("AbmTrnSupplierSummary/Buyerinvoice", buyer.Token)["buyerinvoicelist"].Single()["invoiceapproval_gid"]);
+            Assert.Equal("37500", (string)Api.Get("AbmTrnSupplierSummary/Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, buyer.Token)["available_amount"]);
 
             var answer = Upload("AbmTrnSupplierSummary/AddBuyerinvoiceDocumentUpload", buyer.Token,
                 new[] { "anchorbuyer2tag_gid", buyer.Tag, "buyerinvoice_gid", invoice, "filelist", "Invoice", "project_flag", "Default" }, "scan.png", "PNG scan");
 
             Assert.Equal("Invoice Uploaded Successfully", (string)answer["message"]);
-            string path = Api.Scalar("select concat(docupload_name,'|',file_path) from bsb_trn_tbuyerinvoicedocument where buyerinvoice_gid='" + invoice + "'");
-            Assert.StartsWith("Invoice|frpdocument/C01/BSB/BuyerInvoice/", path);
-            Assert.Equal("PNG scan", Blob(path.Split('|')[1]));
+            var document = Api.Get("AbmTrnSupplierSummary/GetBuyerinvoiceDocsummary?invoiceapproval_gid=" + invoice, buyer.Token)["document_list"].Single();
+            Assert.Equal("Invoice/scan.png", document["docupload_name"] + "/" + document["docupload_type"]);
+            string path = Api.Scalar("select file_path from abm_trn_tbuyerinvoicedocument where invoiceapproval_gid='" + invoice + "'");
+            Assert.StartsWith("frpdocument/C01/BSB/BuyerInvoice/", path);
+            Assert.Equal("PNG scan", Blob(path));
         }
 
         [Fact]

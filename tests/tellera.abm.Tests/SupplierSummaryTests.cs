@@ -47,6 +47,7 @@ namespace tellera.abm.Tests
             var summary = Api.Get(api + "Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, buyer.Token);
             Assert.Equal("7000", (string)summary["totalinvoiceamount"]);
             Assert.Equal("33000", (string)summary["available_amount"]);
+            Assert.Empty(Api.Get(api + "Buyerinvoicesummary?anchorbuyer2tag_gid=" + buyer.Tag, new Buyer().Token)["buyerinvoicelist"]);
         }
 
         [Fact]

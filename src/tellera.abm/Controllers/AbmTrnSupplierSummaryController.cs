@@ -69,7 +69,9 @@ namespace tellera.abm.Controllers
         public HttpResponseMessage GetBuyerinvoiceDocsummary(string invoiceapproval_gid)
         {
             contact_list objrcontact = new contact_list();
-            objBuyerSupplier.DaGetBuyerinvoiceDocsummary(objrcontact, invoiceapproval_gid);
+            string Authorization = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(Authorization);
+            objBuyerSupplier.DaGetBuyerinvoiceDocsummary(objrcontact, invoiceapproval_gid, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, objrcontact);
         }
         #endregion
@@ -82,7 +84,9 @@ namespace tellera.abm.Controllers
         public HttpResponseMessage Buyerinvoicesummary(string anchorbuyer2tag_gid)
         {
             MdlAbmTrnSupplierSummary buyertagsupp = new MdlAbmTrnSupplierSummary();
-            objBuyerSupplier.DaBuyerinvoicesummary(buyertagsupp, anchorbuyer2tag_gid);
+            string Authorization = Request.Headers.GetValues("Authorization").FirstOrDefault();
+            getsessionvalues = Objgetgid.gettokensvalues(Authorization);
+            objBuyerSupplier.DaBuyerinvoicesummary(buyertagsupp, anchorbuyer2tag_gid, getsessionvalues.anchorbuyer_gid);
             return Request.CreateResponse(HttpStatusCode.OK, buyertagsupp);
 
         }

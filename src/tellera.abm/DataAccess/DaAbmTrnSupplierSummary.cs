@@ -94,11 +94,11 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaGetBuyerinvoiceDocsummary(contact_list objMdlDoclist, string invoiceapproval_gid)
+        public void DaGetBuyerinvoiceDocsummary(contact_list objMdlDoclist, string invoiceapproval_gid, string anchorbuyer_gid)
         {
             try
             {
-                msSQL = " SELECT a.docupload_name,a.docupload_type,a.file_path,DATE_FORMAT(a.created_date, '%d-%m-%Y') AS created_date,  concat(c.user_firstname,' ',c.user_lastname,' || ',c.user_code) as created_by  from abm_trn_tbuyerinvoicedocument a  left join hrm_mst_temployee b on a.created_by = b.user_gid  left join adm_mst_tuser c on c.user_gid = b.user_gid  WHERE a.invoiceapproval_gid='" + EscapeSql(invoiceapproval_gid) + "' order by buyerinvoiceupload_gid desc";
+                msSQL = " SELECT a.docupload_name,a.docupload_type,a.file_path,DATE_FORMAT(a.created_date, '%d-%m-%Y') AS created_date,  concat(c.user_firstname,' ',c.user_lastname,' || ',c.user_code) as created_by  from abm_trn_tbuyerinvoicedocument a  left join hrm_mst_temployee b on a.created_by = b.user_gid  left join adm_mst_tuser c on c.user_gid = b.user_gid  WHERE a.invoiceapproval_gid='" + EscapeSql(invoiceapproval_gid) + "' and a.invoiceapproval_gid in (select invoiceapproval_gid from abm_trn_tbuyerinvoice where anchorbuyer_gid='" + EscapeSql(anchorbuyer_gid) + "') order by buyerinvoiceupload_gid desc";
                 dt_datatable = objdbconn.GetDataTable(msSQL, null, null, "Log");
                 List<document_list> documentlist = new List<document_list>();
 
@@ -134,11 +134,11 @@ namespace tellera.abm.DataAccess
         }
 
 
-        public void DaBuyerinvoicesummary(MdlAbmTrnSupplierSummary objcontact, string anchorbuyer2tag_gid)
+        public void DaBuyerinvoicesummary(MdlAbmTrnSupplierSummary objcontact, string anchorbuyer2tag_gid, string anchorbuyer_gid)
         {
             try
             {
-                msSQL = " select b.amount,d.lgltrade_name as institution_name,d.institution_gid,a.supplier_gid,a.supplier_name as supplier_name,  b.anchorbuyer_gid,b.lgltrade_name as anchorbuyer_name,a.anchorbuyer2tag_gid,a.sub_limit from bsb_mst_tanchorbuyer2tagSupplier a  left join bsb_mst_tanchorbuyer b on b.anchorbuyer_gid = a.anchorbuyer_gid   left join bsb_mst_tsupplier c on c.supplier_gid = a.supplier_gid   left join bsb_mst_tinstitution d on d.institution_gid = b.institution_gid   WHERE a.anchorbuyer2tag_gid='" + EscapeSql(anchorbuyer2tag_gid) + "'";
+                msSQL = " select b.amount,d.lgltrade_name as institution_name,d.institution_gid,a.supplier_gid,a.supplier_name as supplier_name,  b.anchorbuyer_gid,b.lgltrade_name as anchorbuyer_name,a.anchorbuyer2tag_gid,a.sub_limit from bsb_mst_tanchorbuyer2tagSupplier a  left join bsb_mst_tanchorbuyer b on b.anchorbuyer_gid = a.anchorbuyer_gid   left join bsb_mst_tsupplier c on c.supplier_gid = a.supplier_gid   left join bsb_mst_tinstitution d on d.institution_gid = b.institution_gid   WHERE a.anchorbuyer2tag_gid='" + EscapeSql(anchorbuyer2tag_gid) + "' and a.anchorbuyer_gid='" + EscapeSql(anchorbuyer_gid) + "'";
                 objODBCDatareader = objdbconn.GetDataReader(msSQL, "", null, null, "Log");
 
                 if (objODBCDatareader.HasRows)
@@ -156,7 +156,7 @@ namespace tellera.abm.DataAccess
                 }
                 objODBCDatareader.Close();
 
-                msSQL = "select approval_status,invoiceapproval_gid,anchorbuyer2tag_gid,buyerinvoice_refno,buyerinvoice_amount,DATE_FORMAT(buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + EscapeSql(anchorbuyer2tag_gid) + "' order by invoiceapproval_gid desc";
+                msSQL = "select approval_status,invoiceapproval_gid,anchorbuyer2tag_gid,buyerinvoice_refno,buyerinvoice_amount,DATE_FORMAT(buyerinvoice_date, '%d-%m-%Y') AS buyerinvoice_date from abm_trn_tbuyerinvoice where anchorbuyer2tag_gid='" + EscapeSql(anchorbuyer2tag_gid) + "' and anchorbuyer_gid='" + EscapeSql(anchorbuyer_gid) + "' order by invoiceapproval_gid desc";
                 double totalinvoiceamount = 0; // Initialize total to zero
                 dt_datatable = objdbconn.GetDataTable(msSQL, null, null, "Log");
                 List<buyerinvoicelist> list = new List<buyerinvoicelist>();
@@ -326,10 +326,10 @@ namespace tellera.abm.DataAccess
                         objcmnfunctions.uploadFile(lspath, filename);
                         path = ("frpdocument/" + code + "/BSB/BuyerInvoice" + "/" + DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString() + "/");
                         msGetGid = objcmnfunctions.GetMasterGID("BINU");
-                        msSQL = " insert into bsb_trn_tbuyerinvoicedocument( " +
-                       				" buyerinvoicedocupload_gid, " +
+                        msSQL = " insert into abm_trn_tbuyerinvoicedocument( " +
+                       				" buyerinvoiceupload_gid, " +
                        				" fileupload_gid , " +
-                       				" buyerinvoice_gid , " +
+                       				" invoiceapproval_gid , " +
                        				" anchorbuyer2tag_gid , " +
                        				" docupload_type , " +
                        				" docupload_name , " +
@@ -377,8 +377,9 @@ namespace tellera.abm.DataAccess
             {
                 msGetGID = objcmnfunctions.GetMasterGID("BYIN");
                 string lsinvoiceamount = values.invoice_amount.Replace(",", "");
-                msSQL = "insert into bsb_mst_tbuyerinvoice( " +
-			                "    buyerinvoice_gid, " +
+                msSQL = "insert into abm_trn_tbuyerinvoice( " +
+			                "    invoiceapproval_gid, " +
+			                "    anchorbuyer_gid, " +
                             "    buyerinvoice_refno, " +
                             "    anchorbuyer2tag_gid, " +
                             "    buyerinvoice_amount, " +
@@ -393,6 +394,7 @@ namespace tellera.abm.DataAccess
                                 "created_date) " +
                                 " values(" +
                                 "'" + msGetGID + "'," +
+                                "'" + EscapeSql(user_gid) + "'," +
                                  "'" + EscapeSql(values.invoiceref_no) + "'," +
                                  "'" + EscapeSql(values.anchorbuyer2tag_gid) + "'," +
                                  "'" + EscapeSql(lsinvoiceamount) + "'," +
