@@ -22,7 +22,7 @@ namespace tellera.abm.DataAccess
 
         private static string EscapeSql(string value)
         {
-            return value == null ? null : value.Replace("'", "''");
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         public void DaDashboardcount(string name, string anchorbuyer_gid, MdlAbmDashboard values)
@@ -32,7 +32,7 @@ namespace tellera.abm.DataAccess
                 anchorbuyer_gid = EscapeSql(anchorbuyer_gid);
 
                 //Institution gid
-                msSQL = " select institution_gid from bsb_mst_tinstitution where lgltrade_name= '" + name.Replace("'", "''") + "'";
+                msSQL = " select institution_gid from bsb_mst_tinstitution where lgltrade_name= '" + EscapeSql(name) + "'";
                 values.institution_gid = objdbconn.GetExecuteScalar(msSQL);
 
                 // checking anchorbuyer Record
@@ -207,7 +207,7 @@ WHERE
             {
                 anchorbuyer_gid = EscapeSql(anchorbuyer_gid);
 
-                msSQL = " select institution_gid from bsb_mst_tinstitution where lgltrade_name= '" + name.Replace("'", "''") + "'";
+                msSQL = " select institution_gid from bsb_mst_tinstitution where lgltrade_name= '" + EscapeSql(name) + "'";
                 values.institution_gid = objdbconn.GetExecuteScalar(msSQL);
 
                 //MsSQL for gridvalues
@@ -395,7 +395,7 @@ WHERE
             {
                 anchorbuyer_gid = EscapeSql(anchorbuyer_gid);
 
-                msSQL = " SELECT institution_gid from bsb_mst_tinstitution where lgltrade_name='"+ member.Replace("'","''") +"' ";
+                msSQL = " SELECT institution_gid from bsb_mst_tinstitution where lgltrade_name='"+ EscapeSql(member) +"' ";
                 string institution_gid = objdbconn.GetExecuteScalar(msSQL);
 
 
@@ -422,7 +422,7 @@ WHERE
 
                 }
                 dt_datatable.Dispose();
-
+                values.status = true;
             }
             catch (Exception objException)
             {
