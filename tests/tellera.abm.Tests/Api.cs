@@ -95,7 +95,7 @@ namespace tellera.abm.Tests
             Api.Sql("insert into bsb_mst_tanchorbuyer2tagsupplier values('" + tag + "','" + Ab + "','" + Inst + "','" + supplier + "','Supplier " + supplier + "','" + contact_type + "'," + sub_limit + ",'Y')");
         }
 
-        // An invoice row written straight to the table, with a status no job sets.
+        // An invoice row written straight to the table, with a status no action sets.
         public void Row(string status, decimal amount, string tag = null)
         {
             Api.Sql("insert into abm_trn_tbuyerinvoice(invoiceapproval_gid,anchorbuyer_gid,institution_gid,anchorbuyer2tag_gid,status,buyerinvoice_amount) values('"

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tellera.abm.Tests
 {
-    // api/Anchorbuyerdashboard (jobs 1-6) and the token check every controller rests on.
+    // api/Anchorbuyerdashboard and the token check every controller rests on.
     public class DashboardTests
     {
         const string api = "Anchorbuyerdashboard/";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace tellera.abm.Tests
 {
-    // Invoice documents in blob storage (Azurite here): jobs 10 and 24.
+    // Invoice documents in blob storage (Azurite here).
     public class DocumentTests
     {
         static readonly CloudBlobContainer blobs = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference("frpdocument");

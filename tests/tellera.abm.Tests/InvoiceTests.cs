@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tellera.abm.Tests
 {
-    // api/AbmTrnAnchorbuyerinvoice: the invoice life cycle (jobs 7-9 and 11-19).
+    // api/AbmTrnAnchorbuyerinvoice: the invoice life cycle.
     public class InvoiceTests
     {
         const string api = "AbmTrnAnchorbuyerinvoice/";

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tellera.abm.Tests
 {
-    // api/AbmTrnSupplierSummary (jobs 20-23 and 25).
+    // api/AbmTrnSupplierSummary.
     public class SupplierSummaryTests
     {
         const string api = "AbmTrnSupplierSummary/";
