@@ -76,7 +76,7 @@ namespace tellera.abm.Controllers
         //Anchorbuyer logo summary
         [ActionName("GetAnchorbuyerLogosummary")]
         [HttpGet]
-        public HttpResponseMessage GetAnchorsupplierLogosummary()
+        public HttpResponseMessage GetAnchorbuyerLogosummary()
         {
             var obj = new MdlAbmDashboard();
 
