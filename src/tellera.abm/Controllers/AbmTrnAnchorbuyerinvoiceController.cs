@@ -79,7 +79,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
             var httpRequest = HttpContext.Current.Request;
-            var obj = new result3();
+            var obj = new upload_result();
             objBuyerSupplier.DaAddBuyerinvoiceDocumentUpload(httpRequest, getsessionvalues.anchorbuyer_gid, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }

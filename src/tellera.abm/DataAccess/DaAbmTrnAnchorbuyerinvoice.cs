@@ -333,7 +333,7 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaAddBuyerinvoiceDocumentUpload(HttpRequest httpRequest, string user_gid, result3 objResult)
+        public void DaAddBuyerinvoiceDocumentUpload(HttpRequest httpRequest, string user_gid, upload_result objResult)
         {
             string company_code = string.Empty;
             string anchorbuyer2tag_gid = httpRequest.Form["anchorbuyer2tag_gid"];

@@ -5,7 +5,7 @@ using static System.Collections.Specialized.BitVector32;
 
 namespace tellera.abm.Models
 {
-    public class result3
+    public class upload_result
     {
         public string message { get; set; }
         public bool status { get; set; }
