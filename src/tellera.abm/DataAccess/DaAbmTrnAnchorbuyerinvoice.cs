@@ -964,12 +964,12 @@ namespace tellera.abm.DataAccess
                     values.destination, values.dispatched, values.termsofdelivery, values.sub_limit, user_gid, values.invoiceapproval_gid });
                 mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, lsparams.ToArray());
 
-                string lscheckduplication = "AnchorbuyerInvoiceEdit";
-                string lscheckduplication_tablename = "abm_trn_tbuyerinvoice";
+                string lsscreen_name = "AnchorbuyerInvoiceEdit";
+                string lstable_name = "abm_trn_tbuyerinvoice";
                 string[] lsexistingvalues = existingRow.ToArray();
                 if (mnResult != 0)
                 {
-                    objcmnfunctions.DaMstEditlog(lscol, lsexistingvalues, lsvalues, values.invoiceapproval_gid, user_gid, lscheckduplication, lscheckduplication_tablename);
+                    objcmnfunctions.DaMstEditlog(lscol, lsexistingvalues, lsvalues, values.invoiceapproval_gid, user_gid, lsscreen_name, lstable_name);
                     values.message = toaster.BSBABISUCC002;
                     values.status = true;
                 }
@@ -1055,12 +1055,12 @@ namespace tellera.abm.DataAccess
                     user_gid, values.invoiceapproval_gid });
                 mnResult = objdbconn.ExecuteNonQuerySQL(msSQL, lsparams.ToArray());
 
-                string lscheckduplication = "SupplierInvoiceEdit";
-                string lscheckduplication_tablename = "abm_trn_tbuyerinvoice";
+                string lsscreen_name = "SupplierInvoiceEdit";
+                string lstable_name = "abm_trn_tbuyerinvoice";
                 string[] lsexistingvalues = existingRow.ToArray();
                 if (mnResult != 0)
                 {
-                    objcmnfunctions.DaMstEditlog(lscol, lsexistingvalues, lsvalues, values.invoiceapproval_gid, user_gid, lscheckduplication, lscheckduplication_tablename);
+                    objcmnfunctions.DaMstEditlog(lscol, lsexistingvalues, lsvalues, values.invoiceapproval_gid, user_gid, lsscreen_name, lstable_name);
                     values.message = "Invoice are Updated Successfully";
                     values.status = true;
                 }
