@@ -355,7 +355,7 @@ WHERE
                 values.status = false;
             }
         }
-        public void DaGetAnchorbuyerLogosummary(string anchorbuyer_gid, MdlAbmDashboard objMdlDesignation)
+        public void DaGetAnchorbuyerLogosummary(string anchorbuyer_gid, MdlAbmDashboard values)
         {
 
             try
@@ -377,16 +377,16 @@ WHERE
                             logo_name = dr["logo_name"].ToString()
                         });
                     }
-                    objMdlDesignation.supplier_list = contactList;
+                    values.supplier_list = contactList;
                 }
-                objMdlDesignation.status = true;
+                values.status = true;
             }
             catch (Exception objException)
             {
                 string strline = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********" + "DataAccess: " + System.Reflection.MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + objException.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strline, "ABM");
                 objException.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
         }
         public void DaDonuChartCount(string anchorbuyer_gid, string member,MdlAbmDashboard values)

@@ -1265,26 +1265,26 @@ namespace tellera.abm.DataAccess
             }
         }
 
-        public void DaGetAnchorbuyerLogosummary(string anchorbuyer_gid, contact_list objMdlDesignation)
+        public void DaGetAnchorbuyerLogosummary(string anchorbuyer_gid, contact_list values)
         {
             try
             {
 
                 msSQL = " select logo_path from bsb_mst_tcontact  WHERE contact_gid = ?";
-                objMdlDesignation.logo_path = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer_gid });
+                values.logo_path = objdbconn.GetExecuteScalar(msSQL, new[] { anchorbuyer_gid });
 
-                objMdlDesignation.status = true;
+                values.status = true;
             }
             catch (Exception ex)
             {
                 string strline = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********DataAccess: " + MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + ex.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strline, "BSB");
                 ex.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
         }
 
-        public void Getanchorbuyerqueryfrominstitution(string name, string anchorbuyer_gid, contact_list objMdlDesignation)
+        public void Getanchorbuyerqueryfrominstitution(string name, string anchorbuyer_gid, contact_list values)
         {
             try
             {
@@ -1304,7 +1304,7 @@ namespace tellera.abm.DataAccess
                         {
                             refno = dr["buyerinvoice_refno"].ToString()
                         });
-                        objMdlDesignation.query = objlist;
+                        values.query = objlist;
                     }
                 }
                 dt_datatable.Dispose();
@@ -1314,10 +1314,10 @@ namespace tellera.abm.DataAccess
                 string strline = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********DataAccess: " + MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + ex.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strline, "BSB");
                 ex.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
         }
-        public void Getanchorsupplierqueryfrominstitution(string name, string anchorsupplier_gid, contact_list objMdlDesignation)
+        public void Getanchorsupplierqueryfrominstitution(string name, string anchorsupplier_gid, contact_list values)
         {
             try
             {
@@ -1337,7 +1337,7 @@ namespace tellera.abm.DataAccess
                         {
                             refno = dr["supplierinvoice_refno"].ToString()
                         });
-                        objMdlDesignation.query = objlist;
+                        values.query = objlist;
                     }
                 }
                 dt_datatable.Dispose();
@@ -1347,25 +1347,25 @@ namespace tellera.abm.DataAccess
                 string strline = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********DataAccess: " + MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + ex.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strline, "BSB");
                 ex.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
         }
 
-        public void DaGetinstitutionLogosummary(string institution_gid, contact_list objMdlDesignation)
+        public void DaGetinstitutionLogosummary(string institution_gid, contact_list values)
         {
             try
             {
                 msSQL = " select logo_path  from bsb_mst_tinstitution where institution_gid=?  ";
-                objMdlDesignation.logo = objdbconn.GetExecuteScalar(msSQL, new[] { institution_gid });
+                values.logo = objdbconn.GetExecuteScalar(msSQL, new[] { institution_gid });
 
-                objMdlDesignation.status = true;
+                values.status = true;
             }
             catch (Exception ex)
             {
                 string strline = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********DataAccess: " + MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + ex.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strline, "BSB");
                 ex.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
         }
 

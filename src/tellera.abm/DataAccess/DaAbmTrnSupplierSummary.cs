@@ -33,20 +33,20 @@ namespace tellera.abm.DataAccess
         private string lspath;
         Fnazurestorage objcmnstorage = new Fnazurestorage();
         private String msGetGID;
-        public void Daprofilecheck(MdlAbmTrnSupplierSummary objMdlDesignation, string anchorbuyer_gid)
+        public void Daprofilecheck(MdlAbmTrnSupplierSummary values, string anchorbuyer_gid)
         {
             try
             {
                 msSQL = "select contact_type from bsb_mst_tcontact where contact_gid='" + EscapeSql(anchorbuyer_gid) + "'";
-                objMdlDesignation.contact_type = objdbconn.GetExecuteScalar(msSQL, "", null, null, "Log");
-                objMdlDesignation.status = true;
+                values.contact_type = objdbconn.GetExecuteScalar(msSQL, "", null, null, "Log");
+                values.status = true;
             }
             catch (Exception ex)
             {
                 string strerrlog = "*******Date*****" + DateTime.Now.ToString("yyyy - MM - dd HH:mm:ss") + " ***********DataAccess: " + System.Reflection.MethodBase.GetCurrentMethod().Name + " *********** ******** " + msSQL + " ******** " + ex.Message.ToString() + " ***********";
                 objdbconn.LogForAudit(strerrlog, "ABM");
                 ex.StackTrace.ToString();
-                objMdlDesignation.status = false;
+                values.status = false;
             }
 
         }
