@@ -12,7 +12,7 @@ namespace tellera.abm.Controllers
     [Authorize]
     public class AnchorbuyerdashboardController : ApiController
     {
-        private readonly DaAbmDashboard objanchorbuyeronboard = new DaAbmDashboard();
+        private readonly DaAbmDashboard objanchorbuyerdashboard = new DaAbmDashboard();
         private session_values Objgetgid = new session_values();
         tellera.utilities.Models.logintoken getsessionvalues = new tellera.utilities.Models.logintoken();
 
@@ -26,7 +26,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaDashboardcount(name, getsessionvalues.anchorbuyer_gid, obj);
+            objanchorbuyerdashboard.DaDashboardcount(name, getsessionvalues.anchorbuyer_gid, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -41,7 +41,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaGetinstitutionlist(getsessionvalues.anchorbuyer_gid, obj);
+            objanchorbuyerdashboard.DaGetinstitutionlist(getsessionvalues.anchorbuyer_gid, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -55,7 +55,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaGetAnchorbuyerdropdown(getsessionvalues.anchorbuyer_gid, name, obj);
+            objanchorbuyerdashboard.DaGetAnchorbuyerdropdown(getsessionvalues.anchorbuyer_gid, name, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -69,7 +69,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaGetSupplierlist(anchorbuyer2tag_gid, getsessionvalues.anchorbuyer_gid, gettype,  obj);
+            objanchorbuyerdashboard.DaGetSupplierlist(anchorbuyer2tag_gid, getsessionvalues.anchorbuyer_gid, gettype,  obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -83,7 +83,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaGetAnchorbuyerLogosummary(getsessionvalues.anchorbuyer_gid, obj);
+            objanchorbuyerdashboard.DaGetAnchorbuyerLogosummary(getsessionvalues.anchorbuyer_gid, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
 
@@ -97,7 +97,7 @@ namespace tellera.abm.Controllers
             var token = Request.Headers.GetValues("Authorization").FirstOrDefault();
             getsessionvalues = Objgetgid.gettokensvalues(token);
 
-            objanchorbuyeronboard.DaDonuChartCount(getsessionvalues.anchorbuyer_gid, member, obj);
+            objanchorbuyerdashboard.DaDonuChartCount(getsessionvalues.anchorbuyer_gid, member, obj);
             return Request.CreateResponse(HttpStatusCode.OK, obj);
         }
     }
