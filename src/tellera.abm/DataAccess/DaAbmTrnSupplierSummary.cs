@@ -526,10 +526,10 @@ namespace tellera.abm.DataAccess
                 leveloneMenu = cmnfunctions.ConvertDataTable<mdlMenuData>(dt_levelone);
                 try
                 {
-                    List<mdlMenuData> dtCountryData_level1 = leveloneMenu.Where(a => a.menu_level == "1").ToList();
-                    if (dtCountryData_level1.Count != 0)
+                    List<mdlMenuData> dtl1Menu = leveloneMenu.Where(a => a.menu_level == "1").ToList();
+                    if (dtl1Menu.Count != 0)
                     {
-                        foreach (mdlMenuData dtlevelone in dtCountryData_level1)
+                        foreach (mdlMenuData dtlevelone in dtl1Menu)
                         {
                             List<mdlMenuData> dtl2Menu = leveloneMenu.Where(a => a.menu_level == "2" && a.module_gid_parent == dtlevelone.module_gid).OrderBy(a => a.display_order).GroupBy(a => a.module_gid).Select(group => new mdlMenuData
                             {
