@@ -361,10 +361,10 @@ namespace tellera.abm.DataAccess
                         string mngetgid = objcmnfunctions.GetMasterGID("UPFL");
                         HttpPostedFile file1 = files[i];
                         string fname = file1.FileName;
-                        string barcode_gid = mngetgid;
+                        string filename = mngetgid;
                         string project_flag = httpRequest.Form["project_flag"].ToString();
                         fname = Path.GetExtension(fname).ToLower();
-                        barcode_gid += fname;
+                        filename += fname;
 
                         Stream fs = file1.InputStream;
                         MemoryStream ms = new MemoryStream();
@@ -382,7 +382,7 @@ namespace tellera.abm.DataAccess
                         ms.Close();
 
                         lspath = ConfigurationManager.AppSettings["file_path"] + "/frpdocument/" + company_code + "/ABM/BuyerInvoice/" + DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString() + "/";
-                        objcmnfunctions.uploadFile(lspath, barcode_gid);
+                        objcmnfunctions.uploadFile(lspath, filename);
 
                         path1 = "frpdocument/" + company_code + "/ABM/BuyerInvoice/" + DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString() + "/";
 
